@@ -22,6 +22,11 @@ namespace EnvDTE
         }
     }
 
+    [ComImport, Guid("7F59E94E-4939-40D2-9F7F-B7651C25905D"), TypeIdentifier]
+    public interface TextPoint
+    {
+    }
+
     [ComImport, Guid("63EB5C39-CA8F-498E-9A66-6DD4A27AC95B"), DefaultMember("Name"), TypeIdentifier]
 
     public interface Document
