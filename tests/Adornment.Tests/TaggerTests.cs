@@ -1,0 +1,50 @@
+using System;
+using System.Linq;
+
+using Microsoft.VisualStudio.Text;
+using Microsoft.VisualStudio.Text.Editor;
+using Microsoft.VisualStudio.Text.Tagging;
+using Xunit;
+
+    // Through EditorHost, the stand-in that composes TodoTaggerProvider as the editor does.
+    public class TaggerTests
+    {
+        static SnapshotSpan Whole(ITextBuffer buffer)
+        {
+            return new SnapshotSpan(buffer.CurrentSnapshot, 0, buffer.CurrentSnapshot.Length);
+        }
+
+        [Fact]
+        public void GetTagsMarksTheFirstCharacterOfEachClassifiedSpan()
+        {
+            ITextBuffer buffer = EditorHost.ReadBuffer("int x;\n  return x;");
+            ITagger<IGlyphTag> tagger = EditorHost.ComposeTaggerProvider().CreateTagger<IGlyphTag>(buffer);
+
+            Span[] tags = tagger.GetTags(new NormalizedSnapshotSpanCollection(Whole(buffer))).Select(t => t.Span.Span).ToArray();
+
+            Span[] expected = new WordClassifierService().GetClassificationSpans(Whole(buffer)).Select(c => new Span(c.Span.Start, 1)).ToArray();
+            Assert.NotEmpty(expected);
+            Assert.Equal(expected, tags);
+            Assert.Same(SourceSinkEP.myXTagger, tagger);
+        }
+
+        [Fact]
+        public void CreateTaggerRefusesNoBuffer()
+        {
+            Assert.Throws<ArgumentNullException>(() => EditorHost.ComposeTaggerProvider().CreateTagger<IGlyphTag>(null));
+        }
+
+        [Fact]
+        public void RaiseTagsChangedReachesTheSubscriberWithTheSpan()
+        {
+            ITextBuffer buffer = EditorHost.ReadBuffer("a\nb");
+            ITagger<IGlyphTag> tagger = EditorHost.ComposeTaggerProvider().CreateTagger<IGlyphTag>(buffer);
+            var span = new SnapshotSpan(buffer.CurrentSnapshot, 2, 1);
+            SourceSinkEP.myXTagger.RaiseTagsChanged(span);
+
+            SnapshotSpan? seen = null;
+            tagger.TagsChanged += (sender, e) => seen = e.Span;
+            SourceSinkEP.myXTagger.RaiseTagsChanged(span);
+            Assert.Equal(span, seen);
+        }
+    }
