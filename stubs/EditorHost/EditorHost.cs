@@ -20,6 +20,8 @@ using Match = System.Text.RegularExpressions.Match;
     [Export(typeof(IClassifierAggregatorService))]
     public class WordClassifierService : IClassifierAggregatorService, IClassifier
     {
+        static readonly IClassificationType word = Mock.Of<IClassificationType>(t => t.Classification == "word");
+
         public IClassifier GetClassifier(ITextBuffer textBuffer)
         {
             return this;
@@ -29,7 +31,6 @@ using Match = System.Text.RegularExpressions.Match;
 
         public IList<ClassificationSpan> GetClassificationSpans(SnapshotSpan span)
         {
-            IClassificationType word = Mock.Of<IClassificationType>(t => t.Classification == "word");
             return Regex.Matches(span.GetText(), @"\w+").Cast<Match>()
                 .Select(m => new ClassificationSpan(new SnapshotSpan(span.Start + m.Index, m.Length), word))
                 .ToList();
@@ -46,6 +47,11 @@ using Match = System.Text.RegularExpressions.Match;
             snapshot.Setup(s => s.GetLineNumberFromPosition(It.IsAny<int>()))
                 .Returns((int position) => text.Take(position).Count(c => c == '\n'));
             return Mock.Of<ITextBuffer>(b => b.CurrentSnapshot == snapshot.Object);
+        }
+
+        public static SnapshotSpan Whole(ITextBuffer buffer)
+        {
+            return new SnapshotSpan(buffer.CurrentSnapshot, 0, buffer.CurrentSnapshot.Length);
         }
 
         public static ITaggerProvider ComposeTaggerProvider()
@@ -65,8 +71,7 @@ using Match = System.Text.RegularExpressions.Match;
             ITextBuffer buffer = ReadBuffer(File.ReadAllText(args[0]));
             ITagger<IGlyphTag> tagger = ComposeTaggerProvider().CreateTagger<IGlyphTag>(buffer);
             ITextSnapshot snapshot = buffer.CurrentSnapshot;
-            var whole = new NormalizedSnapshotSpanCollection(new SnapshotSpan(snapshot, 0, snapshot.Length));
-            foreach (ITagSpan<IGlyphTag> tag in tagger.GetTags(whole))
+            foreach (ITagSpan<IGlyphTag> tag in tagger.GetTags(new NormalizedSnapshotSpanCollection(Whole(buffer))))
                 Console.WriteLine("{0} {1}", snapshot.GetLineNumberFromPosition(tag.Span.Start) + 1, tag.Span.GetText());
             return 0;
         }

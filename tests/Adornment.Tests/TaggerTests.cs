@@ -9,20 +9,15 @@ using Xunit;
     // Through EditorHost, the stand-in that composes TodoTaggerProvider as the editor does.
     public class TaggerTests
     {
-        static SnapshotSpan Whole(ITextBuffer buffer)
-        {
-            return new SnapshotSpan(buffer.CurrentSnapshot, 0, buffer.CurrentSnapshot.Length);
-        }
-
         [Fact]
         public void GetTagsMarksTheFirstCharacterOfEachClassifiedSpan()
         {
             ITextBuffer buffer = EditorHost.ReadBuffer("int x;\n  return x;");
             ITagger<IGlyphTag> tagger = EditorHost.ComposeTaggerProvider().CreateTagger<IGlyphTag>(buffer);
 
-            Span[] tags = tagger.GetTags(new NormalizedSnapshotSpanCollection(Whole(buffer))).Select(t => t.Span.Span).ToArray();
+            Span[] tags = tagger.GetTags(new NormalizedSnapshotSpanCollection(EditorHost.Whole(buffer))).Select(t => t.Span.Span).ToArray();
 
-            Span[] expected = new WordClassifierService().GetClassificationSpans(Whole(buffer)).Select(c => new Span(c.Span.Start, 1)).ToArray();
+            Span[] expected = new WordClassifierService().GetClassificationSpans(EditorHost.Whole(buffer)).Select(c => new Span(c.Span.Start, 1)).ToArray();
             Assert.NotEmpty(expected);
             Assert.Equal(expected, tags);
             Assert.Same(SourceSinkEP.myXTagger, tagger);
