@@ -80,11 +80,13 @@ using EnvDTE;
     {
     }
 
-    public class XTagger : ITagger<XTag>
+    public class XTagger : ITagger<XTag>, IDisposable
     {
-        internal XTagger(IClassifier classifier)
+        internal XTagger(IClassifier classifier, ITextBuffer buffer)
         {
             m_classifier = classifier;
+            m_buffer = buffer;
+            s_taggers.Add(this);
         }
 
         IEnumerable<ITagSpan<XTag>> ITagger<XTag>.GetTags(NormalizedSnapshotSpanCollection spans)
@@ -102,13 +104,21 @@ using EnvDTE;
         }
 
         private IClassifier m_classifier;
+        private ITextBuffer m_buffer;
+        private static List<XTagger> s_taggers = new List<XTagger>();
 
         public event EventHandler<SnapshotSpanEventArgs> TagsChanged;
 
         public void RaiseTagsChanged(SnapshotSpan span)
         {
-            if (this.TagsChanged != null)
-                this.TagsChanged(this, new SnapshotSpanEventArgs(span));
+            foreach (XTagger tagger in s_taggers)
+                if (tagger.TagsChanged != null)
+                    tagger.TagsChanged(tagger, new SnapshotSpanEventArgs(tagger.m_buffer == span.Snapshot.TextBuffer ? span : new SnapshotSpan(tagger.m_buffer.CurrentSnapshot, 0, tagger.m_buffer.CurrentSnapshot.Length)));
+        }
+
+        public void Dispose()
+        {
+            s_taggers.Remove(this);
         }
     }
 
@@ -126,7 +136,7 @@ using EnvDTE;
             if (buffer == null)
                 throw new ArgumentNullException("buffer");
 
-            SourceSinkEP.myXTagger = new XTagger(AggregatorService.GetClassifier(buffer));
+            SourceSinkEP.myXTagger = new XTagger(AggregatorService.GetClassifier(buffer), buffer);
             return SourceSinkEP.myXTagger as ITagger<T>;
         }
     }

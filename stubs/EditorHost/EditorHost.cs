@@ -46,7 +46,9 @@ using Match = System.Text.RegularExpressions.Match;
             snapshot.Setup(s => s.GetText(It.IsAny<Span>())).Returns((Span s) => text.Substring(s.Start, s.Length));
             snapshot.Setup(s => s.GetLineNumberFromPosition(It.IsAny<int>()))
                 .Returns((int position) => text.Take(position).Count(c => c == '\n'));
-            return Mock.Of<ITextBuffer>(b => b.CurrentSnapshot == snapshot.Object);
+            ITextBuffer buffer = Mock.Of<ITextBuffer>(b => b.CurrentSnapshot == snapshot.Object);
+            snapshot.Setup(s => s.TextBuffer).Returns(buffer);
+            return buffer;
         }
 
         public static SnapshotSpan Whole(ITextBuffer buffer)

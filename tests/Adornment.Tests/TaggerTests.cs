@@ -41,5 +41,20 @@ using Xunit;
             tagger.TagsChanged += (sender, e) => seen = e.Span;
             SourceSinkEP.myXTagger.RaiseTagsChanged(span);
             Assert.Equal(span, seen);
+
+            // A second file opened since: raising through the newest tagger still reaches the first file,
+            // and the second over its whole text; a disposed tagger is no longer reached.
+            ITextBuffer other = EditorHost.ReadBuffer("c");
+            SnapshotSpan? otherSeen = null;
+            EditorHost.ComposeTaggerProvider().CreateTagger<IGlyphTag>(other).TagsChanged += (sender, e) => otherSeen = e.Span;
+            seen = null;
+            SourceSinkEP.myXTagger.RaiseTagsChanged(span);
+            Assert.Equal(span, seen);
+            Assert.Equal(EditorHost.Whole(other), otherSeen);
+
+            ((IDisposable)tagger).Dispose();
+            seen = null;
+            SourceSinkEP.myXTagger.RaiseTagsChanged(span);
+            Assert.Null(seen);
         }
     }
