@@ -24,16 +24,16 @@ using EnvDTE;
                 return null;
 
             System.Windows.Media.Brush fill;
-            string x = GetFileName(line);
-            if (SourceSinkEP.sourceEP != null && line.Start.GetContainingLine().LineNumber == SourceSinkEP.sourceEP.Line-1 && x.ToLower() == SourceSinkEP.sourceEP.Parent.Parent.FullName.ToLower())
+            string fileName = GetFileName(line);
+            if (SourceSinkEP.sourceEP != null && line.Start.GetContainingLine().LineNumber == SourceSinkEP.sourceEP.Line-1 && fileName.ToLower() == SourceSinkEP.sourceEP.Parent.Parent.FullName.ToLower())
             {
                 fill = Brushes.Red;
             }
-            else if (SourceSinkEP.sinkEP != null && line.Start.GetContainingLine().LineNumber == SourceSinkEP.sinkEP.Line-1 && x.ToLower() == SourceSinkEP.sinkEP.Parent.Parent.FullName.ToLower())
+            else if (SourceSinkEP.sinkEP != null && line.Start.GetContainingLine().LineNumber == SourceSinkEP.sinkEP.Line-1 && fileName.ToLower() == SourceSinkEP.sinkEP.Parent.Parent.FullName.ToLower())
             {
                 fill = Brushes.DarkSeaGreen;
             }
-            else if (SourceSinkEP.functionEP != null && line.Start.GetContainingLine().LineNumber == SourceSinkEP.functionEP.Line - 1 && x.ToLower() == SourceSinkEP.functionEP.Parent.Parent.FullName.ToLower())
+            else if (SourceSinkEP.functionEP != null && line.Start.GetContainingLine().LineNumber == SourceSinkEP.functionEP.Line - 1 && fileName.ToLower() == SourceSinkEP.functionEP.Parent.Parent.FullName.ToLower())
             {
                 fill = Brushes.BlueViolet;
             }
