@@ -45,7 +45,7 @@ using EnvDTE;
             var ellipse = new Ellipse();
             ellipse.Fill = fill;
             ellipse.Height = m_glyphSize;
-            ellipse.Width = m_glyphSize;;
+            ellipse.Width = m_glyphSize;
    
 
             return ellipse;
